@@ -1,0 +1,12 @@
+namespace Plugin.SailPlay.App.Wpf.Controls.NotificationBar
+{
+    /// <summary>
+    /// Вид уведомления
+    /// </summary>
+    public enum NotificationType
+    {
+        None,
+        Information,
+        Error
+    }
+}
