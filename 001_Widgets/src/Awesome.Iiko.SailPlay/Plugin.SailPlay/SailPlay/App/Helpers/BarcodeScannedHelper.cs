@@ -43,15 +43,6 @@ namespace Plugin.SailPlay.App.Helpers
         }
 
         /// <summary>
-        /// Показывает выбор модификаторов группы для добавляемого продукта
-        /// </summary>
-        private static void SelectModifiers(IGroupModifier groupModifier, INewOrderProductItemStub item, IOrder order, IEditSession session, IOperationService os)
-        {
-            PluginContext.ViewSession.ShowDialog(() =>
-                SelectModifierProductView.Generator(groupModifier, item, order, e => Log.Error(e, e.Message), session, os));
-        }
-
-        /// <summary>
         /// Сохраняет промокод в заказе, если в нем нет MTS Premium
         /// </summary>
         /// <returns>Сохранен ли промокод</returns>
@@ -64,6 +55,15 @@ namespace Plugin.SailPlay.App.Helpers
 
             order.SetPromocodeData(promocode, os);
             return true;
+        }
+
+        /// <summary>
+        /// Показывает выбор модификаторов группы для добавляемого продукта
+        /// </summary>
+        private static void SelectModifiers(IGroupModifier groupModifier, INewOrderProductItemStub item, IOrder order, IEditSession session, IOperationService os)
+        {
+            PluginContext.ViewSession.ShowDialog(() =>
+                SelectModifierProductView.Generator(groupModifier, item, order, e => Log.Error(e, e.Message), session, os));
         }
     }
 }
