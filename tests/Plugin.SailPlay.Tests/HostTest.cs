@@ -5,7 +5,6 @@ using System.Net.Sockets;
 using System.Threading;
 using Plugin.SailPlay.App.Wpf.Base;
 using Resto.Front.Api;
-using Resto.Front.Api.Data.Assortment;
 using Resto.Front.Api.UI;
 using Xunit;
 

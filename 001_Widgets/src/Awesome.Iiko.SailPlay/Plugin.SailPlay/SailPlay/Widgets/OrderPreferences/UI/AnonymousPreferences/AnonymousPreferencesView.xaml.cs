@@ -26,7 +26,8 @@ namespace Plugin.SailPlay.App.Wpf.Views
         public static Window Generator(Guid orderId, IViewManager viewManager, Action<Exception> onError, IOperationService operationService)
         {
             var model = new AnonymousPreferencesModel(orderId, viewManager, onError, operationService);
-            var view = (AnonymousPreferencesView)model.Bind(new AnonymousPreferencesView());
+            var view = new AnonymousPreferencesView();
+            model.Bind(view);
             model.PropertyChanged += (sender, e) => view.Dispatcher.Invoke(view.UpdateButtons);
             view.UpdateButtons();
             return view;
