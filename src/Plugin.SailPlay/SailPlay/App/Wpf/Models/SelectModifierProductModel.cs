@@ -118,10 +118,10 @@ namespace Plugin.SailPlay.App.Wpf.Models
             
             ModifiersItems = new ObservableCollection<SelectedModifierItem>(groupModifier.Items.Select(s => new SelectedModifierItem
             {
-                Id = ((IChildModifierBase)s).Product.Id,
-                Name = ((IChildModifierBase)s).Product.Name,
-                MaxCount = ((IChildModifierBase)s).MaximumAmount,
-                Count = ((IChildModifierBase)s).DefaultAmount,
+                Id = s.Product.Id,
+                Name = s.Product.Name,
+                MaxCount = s.MaximumAmount,
+                Count = s.DefaultAmount,
                 ModifierGroup = groupModifier.ProductGroup.Id
             }).ToList());
         }
@@ -164,7 +164,7 @@ namespace Plugin.SailPlay.App.Wpf.Models
 
             if (currentItem?.Count < currentItem?.MaxCount && SelectedModifiers < MaxModifiers)
             {
-                currentItem.Count = (currentItem.Count += 1);
+                currentItem.Count++;
                 SelectedModifiers = ModifiersItems.Sum(s => s.Count);
 
                 ModifiersItems = new ObservableCollection<SelectedModifierItem>(ModifiersItems);
